@@ -17,6 +17,7 @@ namespace WELRONIA
 			MS_I1 = new AxMS_SMS.AxMS_SMS_BAN();
 			toolStripStatusLabel1 = new ToolStripStatusLabel();
 			StatusBar1 = new StatusStrip { Items = { toolStripStatusLabel1 } };
+			StatusBar1.TextChanged += (sender, e) => toolStripStatusLabel1.Text = StatusBar1.Text;
 			tabControl1 = new TabControl { Dock = DockStyle.Fill };
 			tabPage1 = new TabPage { Text = "Device" };
 			groupBox1 = new GroupBox { Text = "Devices", Location = new Point(6, 6), Size = new Size(358, 169) };
