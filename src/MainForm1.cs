@@ -257,7 +257,7 @@ namespace WELRONIA
 
 		private void CheckBox_R_Buffer_CheckedChanged(object sender, EventArgs e)
 		{
-			timer2.Enabled = CheckBox1.Checked;
+			timer2.Enabled = CheckBox_R_Buffer.Checked;
 		}
 
 		private void MS_I1_OnGSMEvent(object sender, EventArgs e)
