@@ -505,7 +505,7 @@ namespace WELRONIA
         private void BitBtn_SendText_Click(object sender, System.EventArgs e)
         {
             S_RefEdit.Text = "";
-            if (MS_I1.Send_Text_SMS(false, phonenoedit1.Text, phonenoedit1.Text, smstextedit.Text))
+            if (MS_I1.Send_Text_SMS(false, Countryedit1.Text, phonenoedit1.Text, smstextedit.Text))
             {
                 StatusBar1.Text = "با موفقیت انجام شد";
                 S_RefEdit.Text = MS_I1.R_SMS_Ref();
