@@ -367,7 +367,7 @@ namespace AxMS_SMS
 
         public void SMS_Buf_Start(bool start)
         {
-            if (!start || !groupRun && !groupPaused) groupNext = groupSent = groupWait = 0;
+            if (start && !groupRun && !groupPaused) groupNext = groupSent = groupWait = 0;
             groupRun = start;
             groupPaused = false;
         }
