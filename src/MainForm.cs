@@ -536,7 +536,7 @@ namespace WELRONIA
             {
                 SMSTEXT += (SMS_Text_Edit.Lines)[i];
 
-                if (i < (SMS_Text_Edit.Lines).Count() - 1) SMSTEXT = SMSTEXT + "/r";
+                if (i < (SMS_Text_Edit.Lines).Count() - 1) SMSTEXT = SMSTEXT + "\r";
             }
             string Mob;
             Mob = S_Code_SMS_Edit.Text + S_Mob_Edit.Text;

@@ -211,14 +211,14 @@ namespace WELRONIA.Tests
             Set("LabeledEdit_SMSC", "+989110000");
             Click("BitBtn_SMSGS");
             Set("S_Mob_Edit", "9121234567");
-            Set("SMS_Text_Edit", "Salam");
+            Set("SMS_Text_Edit", "Sa\r\nlam");
             Click("BitBtn_Add_Group_SMS");
             Click("BitBtn_Add_Group_SMS");
             Assert.Equal("2", Dialog("BitBtnAll_SMS_Buf"));
             Click("BitBtn_Start_Group");
             Pump(() => Sent.Split('\n').Length > 2);
             Assert.Equal("2", Dialog("BitBtn_S_SMS_NO"));
-            Assert.Contains("\t9121234567\t+989110000\tSalam", Sent);
+            Assert.Contains("\t9121234567\t+989110000\tSa\rlam", Sent);
             Click("BitBtn_Delete_All");
             Assert.Equal("0", Dialog("BitBtnAll_SMS_Buf"));
         }
