@@ -601,7 +601,7 @@ namespace WELRONIA
         private void DelSMSBitBtn_Click(object sender, System.EventArgs e)
         {
             // DeleteSMS;
-            if (MS_I1.SMS_Delete(System.Convert.ToInt16(DelSMSEdit.Text), DelType_ComboBox.SelectedIndex))StatusBar1.Items[0].Text="با موفقیت انجام شد";
+            if (short.TryParse(DelSMSEdit.Text, out short index) && MS_I1.SMS_Delete(index, DelType_ComboBox.SelectedIndex))StatusBar1.Items[0].Text="با موفقیت انجام شد";
             else StatusBar1.Items[0].Text = "انجام نشد";
         }
         private void SMSBtn3BitBtn_Click(object sender, System.EventArgs e)

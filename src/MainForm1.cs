@@ -37,7 +37,7 @@ namespace WELRONIA
 		private void D_NO_BitBtn_Click(object sender, EventArgs e)
 		{
 			StatusBar1.Text = "";
-			bool flag = MS_I1.GSM_Set_Device_NO(Convert.ToInt16(D_NO_Edit.Text));
+			bool flag = short.TryParse(D_NO_Edit.Text, out short no) && MS_I1.GSM_Set_Device_NO(no);
 			if (flag)
 			{
 				StatusBar1.Text = "با موفقيت انجام شد";
@@ -163,7 +163,7 @@ namespace WELRONIA
 
 		private void BitBtn_SetDateTime_Click(object sender, EventArgs e)
 		{
-			bool flag = MS_I1.Set_GSM_Date_Time(Convert.ToInt16(yearedit.Text), Convert.ToInt16(monthedit.Text), Convert.ToInt16(dayedit.Text), Convert.ToInt16(houredit.Text), Convert.ToInt16(minedit.Text), Convert.ToInt16(secedit.Text));
+			bool flag = short.TryParse(yearedit.Text, out short year) && short.TryParse(monthedit.Text, out short month) && short.TryParse(dayedit.Text, out short day) && short.TryParse(houredit.Text, out short hour) && short.TryParse(minedit.Text, out short min) && short.TryParse(secedit.Text, out short sec) && MS_I1.Set_GSM_Date_Time(year, month, day, hour, min, sec);
 			if (flag)
 			{
 				StatusBar1.Text = "با موفقيت انجام شد";

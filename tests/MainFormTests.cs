@@ -132,6 +132,8 @@ namespace WELRONIA.Tests
             Click("D_NO_BitBtn");
             Assert.Contains(Done, Status);
             Set("D_NO_Edit", "");
+            Click("D_NO_BitBtn");
+            Assert.DoesNotContain(Done, Status);
             Click("GetButton");
             Assert.Equal("7", Text("D_NO_Edit"));
             Get<ComboBox>("Set_CharType_ComboBox").SelectedIndex = 2;
@@ -247,6 +249,10 @@ namespace WELRONIA.Tests
             Click("SMSBtn3BitBtn");
             Assert.Equal(new[] { "+989121234567", "Salam", "REC UNREAD" }, new[] { Text("mobedit"), Text("readsmstextedit"), Text("smstypeedit") });
             Assert.Equal(0, Get<ComboBox>("TP_STComboBox").SelectedIndex);
+            Set("DelSMSEdit", "");
+            Click("DelSMSBitBtn");
+            Assert.DoesNotContain(Done, Status);
+            Set("DelSMSEdit", "1");
             Click("DelSMSBitBtn");
             Assert.Contains(Done, Status);
             Click("RedSMSNOBitBtn");
@@ -351,6 +357,9 @@ namespace WELRONIA.Tests
         public void DateTimeIsSetThenRead()
         {
             Start(Modem);
+            Set("houredit", "");
+            Click("BitBtn_SetDateTime");
+            Assert.DoesNotContain(Done, Status);
             Set("monthedit", "2");
             Set("dayedit", "28");
             Set("houredit", "13");
