@@ -7,8 +7,7 @@ namespace WELRONIA
 	{
 		private void Button_ClearAllSMS_Click(object sender, EventArgs e)
 		{
-			bool flag = MS_I1.Clear_Oflline_SMS_NO();
-			if (flag)
+			if (MS_I1.Clear_Oflline_SMS_NO())
 			{
 				MessageBox.Show("با موفقیت انجام شد");
 			}
@@ -37,8 +36,7 @@ namespace WELRONIA
 		private void D_NO_BitBtn_Click(object sender, EventArgs e)
 		{
 			StatusBar1.Text = "";
-			bool flag = short.TryParse(D_NO_Edit.Text, out short no) && MS_I1.GSM_Set_Device_NO(no);
-			if (flag)
+			if (short.TryParse(D_NO_Edit.Text, out short no) && MS_I1.GSM_Set_Device_NO(no))
 			{
 				StatusBar1.Text = "با موفقيت انجام شد";
 			}
@@ -50,16 +48,14 @@ namespace WELRONIA
 
 		private void GetButton_Click(object sender, EventArgs e)
 		{
-			short num = MS_I1.GSM_Get_Device_NO();
 			D_NO_Edit.Text = "";
-			D_NO_Edit.Text = Convert.ToString(num);
+			D_NO_Edit.Text = Convert.ToString(MS_I1.GSM_Get_Device_NO());
 		}
 
 		private void SetCharTypeButton_Click(object sender, EventArgs e)
 		{
 			StatusBar1.Text = "";
-			bool flag = MS_I1.SMS_Char_Mode(Convert.ToInt16(Convert.ToByte(Set_CharType_ComboBox.SelectedIndex + 1)));
-			if (flag)
+			if (MS_I1.SMS_Char_Mode(Convert.ToInt16(Set_CharType_ComboBox.SelectedIndex + 1)))
 			{
 				StatusBar1.Text = "با موفقیت انجام شد";
 			}
@@ -71,8 +67,7 @@ namespace WELRONIA
 
 		private void BitBtn_ActiveCID_Click(object sender, EventArgs e)
 		{
-			bool flag = MS_I1.CallerID_Enable(true);
-			if (flag)
+			if (MS_I1.CallerID_Enable(true))
 			{
 				MessageBox.Show("با موفقیت انجام شد");
 			}
@@ -84,8 +79,7 @@ namespace WELRONIA
 
 		private void BitBtn_DeactiveCID_Click(object sender, EventArgs e)
 		{
-			bool flag = MS_I1.CallerID_Enable(false);
-			if (flag)
+			if (MS_I1.CallerID_Enable(false))
 			{
 				MessageBox.Show("با موفقیت انجام شد");
 			}
@@ -98,8 +92,7 @@ namespace WELRONIA
 		private void DiBitBtnal_Click(object sender, EventArgs e)
 		{
 			string text = "";
-			bool flag = MS_I1.GSM_Dial_NO(Dial_Code_Edit.Text, DialEdit.Text, ref text);
-			if (flag)
+			if (MS_I1.GSM_Dial_NO(Dial_Code_Edit.Text, DialEdit.Text, ref text))
 			{
 				StatusBar1.Text = "با موفقيت انجام شد";
 			}
@@ -107,14 +100,12 @@ namespace WELRONIA
 			{
 				StatusBar1.Text = "انجام نشد";
 			}
-			StatusStrip statusBar = StatusBar1;
-			statusBar.Text = statusBar.Text + "  -  " + text;
+			StatusBar1.Text += "  -  " + text;
 		}
 
 		private void BitBtnAnswer_Click(object sender, EventArgs e)
 		{
-			bool flag = MS_I1.GSM_Answer_Call();
-			if (flag)
+			if (MS_I1.GSM_Answer_Call())
 			{
 				MessageBox.Show("با موفقیت انجام شد");
 			}
@@ -126,8 +117,7 @@ namespace WELRONIA
 
 		private void BitBtnDisconnect_Click(object sender, EventArgs e)
 		{
-			bool flag = MS_I1.Disconnect_Voice_Call();
-			if (flag)
+			if (MS_I1.Disconnect_Voice_Call())
 			{
 				MessageBox.Show("با موفقیت انجام شد");
 			}
@@ -163,8 +153,7 @@ namespace WELRONIA
 
 		private void BitBtn_SetDateTime_Click(object sender, EventArgs e)
 		{
-			bool flag = short.TryParse(yearedit.Text, out short year) && short.TryParse(monthedit.Text, out short month) && short.TryParse(dayedit.Text, out short day) && short.TryParse(houredit.Text, out short hour) && short.TryParse(minedit.Text, out short min) && short.TryParse(secedit.Text, out short sec) && MS_I1.Set_GSM_Date_Time(year, month, day, hour, min, sec);
-			if (flag)
+			if (short.TryParse(yearedit.Text, out short year) && short.TryParse(monthedit.Text, out short month) && short.TryParse(dayedit.Text, out short day) && short.TryParse(houredit.Text, out short hour) && short.TryParse(minedit.Text, out short min) && short.TryParse(secedit.Text, out short sec) && MS_I1.Set_GSM_Date_Time(year, month, day, hour, min, sec))
 			{
 				StatusBar1.Text = "با موفقيت انجام شد";
 			}
@@ -222,8 +211,7 @@ namespace WELRONIA
 
 		private void BitBtn_SelNetwork_Click(object sender, EventArgs e)
 		{
-			bool flag = MS_I1.Select_SIM_Network();
-			if (flag)
+			if (MS_I1.Select_SIM_Network())
 			{
 				MessageBox.Show("با موفقیت انجام شد");
 			}
@@ -235,8 +223,7 @@ namespace WELRONIA
 
 		private void PINBitBtn_Click(object sender, EventArgs e)
 		{
-			bool flag = MS_I1.Insert_PIN(PINEdit.Text);
-			if (flag)
+			if (MS_I1.Insert_PIN(PINEdit.Text))
 			{
 				MessageBox.Show("با موفقیت انجام شد");
 			}
@@ -270,8 +257,7 @@ namespace WELRONIA
 		{
 			if (M_C >= 0)
 			{
-				TextBox textBox = GSMSMSEdit;
-				textBox.Text = textBox.Text + Message_Text + "  M_Code:" + Convert.ToString(M_C) + " \r\n";
+				GSMSMSEdit.Text += Message_Text + "  M_Code:" + Convert.ToString(M_C) + " \r\n";
 				if (M_C == 0)
 				{
 					GSMSMSEdit.Text += "Modem Ready Now \r\n";
@@ -306,23 +292,19 @@ namespace WELRONIA
 				}
 				else if (M_C == 8)
 				{
-					TextBox textBox2 = GSMSMSEdit;
-					textBox2.Text = textBox2.Text + "New SMS Recieve:" + Message_Text + "\r\n ";
+					GSMSMSEdit.Text += "New SMS Recieve:" + Message_Text + "\r\n ";
 				}
 				else if (M_C == 9)
 				{
-					TextBox textBox3 = GSMSMSEdit;
-					textBox3.Text = textBox3.Text + Message_Text + "\r\n ";
+					GSMSMSEdit.Text += Message_Text + "\r\n ";
 				}
 				else if (M_C == 10)
 				{
-					TextBox textBox4 = GSMSMSEdit;
-					textBox4.Text = textBox4.Text + "SMS_BAN is Connect:" + Message_Text + "\r\n ";
+					GSMSMSEdit.Text += "SMS_BAN is Connect:" + Message_Text + "\r\n ";
 				}
 				else if (M_C == 11)
 				{
-					textBox = GSMSMSEdit;
-					textBox.Text = textBox.Text + "TelNumber:" + Convert.ToString(MS_I1.CallIn_Number()) + " Date:" + Convert.ToString(DateTime.Now) + "\r\n ";
+					GSMSMSEdit.Text += "TelNumber:" + Convert.ToString(MS_I1.CallIn_Number()) + " Date:" + Convert.ToString(DateTime.Now) + "\r\n ";
 				}
 				else if (M_C == 12)
 				{
@@ -330,39 +312,32 @@ namespace WELRONIA
 				}
 				else if (M_C == 13)
 				{
-					TextBox textBox5 = GSMSMSEdit;
-					textBox5.Text = textBox5.Text + "New SMS Saved. Total Saved SMS is " + Message_Text + "\r\n ";
+					GSMSMSEdit.Text += "New SMS Saved. Total Saved SMS is " + Message_Text + "\r\n ";
 					timer3.Enabled = true;
 				}
 				else if (M_C == 14)
 				{
-					TextBox textBox6 = GSMSMSEdit;
-					textBox6.Text = textBox6.Text + "Sent 1 Part SMS Reference:" + Message_Text + "\r\n ";
+					GSMSMSEdit.Text += "Sent 1 Part SMS Reference:" + Message_Text + "\r\n ";
 				}
 				else if (M_C == 15)
 				{
-					TextBox textBox7 = GSMSMSEdit;
-					textBox7.Text = textBox7.Text + "Failed to send sms(" + Message_Text + ")\r\n ";
+					GSMSMSEdit.Text += "Failed to send sms(" + Message_Text + ")\r\n ";
 				}
 				else if (M_C == 16)
 				{
-					TextBox textBox8 = GSMSMSEdit;
-					textBox8.Text = textBox8.Text + "Failed to send sms(" + Message_Text + ") \r\n ";
+					GSMSMSEdit.Text += "Failed to send sms(" + Message_Text + ") \r\n ";
 				}
 				else if (M_C == 17)
 				{
-					TextBox textBox9 = GSMSMSEdit;
-					textBox9.Text = textBox9.Text + "Send 1 Part SMS Successful(" + Message_Text + " \r\n ";
+					GSMSMSEdit.Text += "Send 1 Part SMS Successful(" + Message_Text + " \r\n ";
 				}
 				else if (M_C == 18)
 				{
-					TextBox textBox10 = GSMSMSEdit;
-					textBox10.Text = textBox10.Text + "Send All Part SMS Successful(" + Message_Text + ") \r\n ";
+					GSMSMSEdit.Text += "Send All Part SMS Successful(" + Message_Text + ") \r\n ";
 				}
 				else
 				{
-					textBox = GSMSMSEdit;
-					textBox.Text = textBox.Text + "Message Code:" + Convert.ToString(M_C) + " Message:" + Message_Text + "\r\n ";
+					GSMSMSEdit.Text += "Message Code:" + Convert.ToString(M_C) + " Message:" + Message_Text + "\r\n ";
 				}
 				M_C = -1;
 			}
