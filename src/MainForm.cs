@@ -2,7 +2,6 @@ namespace WELRONIA
 {
     using System;
     using System.ComponentModel;
-    using System.Linq;
     using System.Windows.Forms;
     using System.DirectoryServices;
 
@@ -369,9 +368,7 @@ namespace WELRONIA
         private void SendCMDButton_Click(object sender, System.EventArgs e)
         {
             SCMD_DataEdit.Text = "";
-            string t;
-            t = MS_I1.SMS_Dev_INFO();
-            SCMD_DataEdit.Text = t;
+            SCMD_DataEdit.Text = MS_I1.SMS_Dev_INFO();
         }
         private void SoftVerutton1_Click(object sender, System.EventArgs e)
         {
@@ -460,12 +457,9 @@ namespace WELRONIA
             string Mob;
 
             Mob = S_Code_SMS_Edit.Text + S_Mob_Edit.Text;
-            int idelay2part = 0;
-            idelay2part = System.Convert.ToInt32(Delay2PartEdit.Text);
-            int RetryNum = 0;
-            RetryNum = System.Convert.ToInt32(RetryEdit.Text);
-            int valperiod = 0;
-            valperiod =ValidityComboBox.SelectedIndex+1;
+            int idelay2part = System.Convert.ToInt32(Delay2PartEdit.Text);
+            int RetryNum = System.Convert.ToInt32(RetryEdit.Text);
+            int valperiod = ValidityComboBox.SelectedIndex+1;
 
             int i;
             int count;
@@ -477,7 +471,7 @@ namespace WELRONIA
             count = 0;
             n = 0;
             i = 1;
-            while ((i <= System.Convert.ToInt32(Edit1.Text)))
+            while (i <= System.Convert.ToInt32(Edit1.Text))
             {
                 if (CheckBox1.Checked == false) return;
                 StatusBar1.Text = "";
@@ -532,11 +526,11 @@ namespace WELRONIA
             string SMSTEXT;
             int i;
             SMSTEXT = "";
-            for (i = 0; i < (SMS_Text_Edit.Lines).Count(); i++)
+            for (i = 0; i < SMS_Text_Edit.Lines.Length; i++)
             {
-                SMSTEXT += (SMS_Text_Edit.Lines)[i];
+                SMSTEXT += SMS_Text_Edit.Lines[i];
 
-                if (i < (SMS_Text_Edit.Lines).Count() - 1) SMSTEXT = SMSTEXT + "\r";
+                if (i < SMS_Text_Edit.Lines.Length - 1) SMSTEXT = SMSTEXT + "\r";
             }
             string Mob;
             Mob = S_Code_SMS_Edit.Text + S_Mob_Edit.Text;
@@ -706,7 +700,7 @@ namespace WELRONIA
             All_PartEdit.Text = ALLPART;
             Part_NOEdit.Text = ALLPARTINDX;
             
-            if ((DData!= null))
+            if (DData != null)
             {
                 readsmstextedit.AppendText(DData);
                 readsmstextedit.ScrollToCaret();
