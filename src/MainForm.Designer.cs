@@ -34,7 +34,7 @@ namespace WELRONIA
 			SendCMDButton = new Button { Text = "Send CMD", Location = new Point(275, 107) };
 			label5 = new Label { Text = "Soft ver:", Location = new Point(8, 140), AutoSize = true };
 			SoftVerEdit1 = new TextBox { Location = new Point(73, 137), Width = 120 };
-			SoftVerutton1 = new Button { Text = "Soft ver", Location = new Point(199, 136) };
+			SoftVerButton1 = new Button { Text = "Soft ver", Location = new Point(199, 136) };
 			groupBox7 = new GroupBox { Text = "Power", Location = new Point(6, 181), Size = new Size(343, 53) };
 			GSMONButton = new Button { Text = "GSM on", Location = new Point(8, 20) };
 			GSMOFFButton = new Button { Text = "GSM off", Location = new Point(89, 20) };
@@ -147,7 +147,7 @@ namespace WELRONIA
 			Part_NOEdit = new TextBox { Location = new Point(313, 232), Width = 40 };
 			label52 = new Label { Text = "SMS in SIM:", Location = new Point(8, 264), AutoSize = true };
 			ReadNOSMSEdit = new TextBox { Location = new Point(86, 261), Width = 50 };
-			RedSMSNOBitBtn = new Button { Text = "Read SMS no", Location = new Point(142, 260), Width = 88 };
+			ReadSMSNOBitBtn = new Button { Text = "Read SMS no", Location = new Point(142, 260), Width = 88 };
 			groupBox14 = new GroupBox { Text = "Delete SMS", Location = new Point(399, 6), Size = new Size(298, 82) };
 			label32 = new Label { Text = "Index:", Location = new Point(8, 24), AutoSize = true };
 			DelSMSEdit = new TextBox { Text = "1", Location = new Point(55, 21), Width = 50 };
@@ -282,7 +282,7 @@ namespace WELRONIA
 			Dial_Code_Edit = new TextBox { Location = new Point(49, 21), Width = 50 };
 			label7 = new Label { Text = "Number:", Location = new Point(105, 24), AutoSize = true };
 			DialEdit = new TextBox { Location = new Point(158, 21), Width = 120 };
-			DiBitBtnal = new Button { Text = "Dial", Location = new Point(284, 20) };
+			DialBitBtn = new Button { Text = "Dial", Location = new Point(284, 20) };
 			BitBtnAnswer = new Button { Text = "Answer", Location = new Point(8, 49) };
 			BitBtnDisconnect = new Button { Text = "Disconnect", Location = new Point(89, 49), Width = 82 };
 			groupBox30 = new GroupBox { Text = "Caller ID", Location = new Point(312, 94), Size = new Size(289, 128) };
@@ -319,7 +319,7 @@ namespace WELRONIA
 			label76 = new Label { Text = "Action:", Location = new Point(8, 82), AutoSize = true };
 			button40 = new Button { Text = "Read", Location = new Point(61, 78) };
 			button41 = new Button { Text = "Write", Location = new Point(142, 78) };
-			groupBox1.Controls.AddRange(new Control[] { label1, NumberOfDevicesEdit, SearchDevicesButton, label2, DeviceNumberEdit1, SelectDeviceButton, label3, SelectDeviceEdit, label4, SCMD_DataEdit, SendCMDButton, label5, SoftVerEdit1, SoftVerutton1 });
+			groupBox1.Controls.AddRange(new Control[] { label1, NumberOfDevicesEdit, SearchDevicesButton, label2, DeviceNumberEdit1, SelectDeviceButton, label3, SelectDeviceEdit, label4, SCMD_DataEdit, SendCMDButton, label5, SoftVerEdit1, SoftVerButton1 });
 			groupBox7.Controls.AddRange(new Control[] { GSMONButton, GSMOFFButton, BitBtn_Getstatus, PowerOnCheckBox });
 			groupBox25.Controls.AddRange(new Control[] { label62, ATEdit, SendATBitBtn, label63, mmEdit, WaitBitBtn, label64, ATResponseEdit, label65, ResLenEdit });
 			groupBox4.Controls.AddRange(new Control[] { label10, D_NO_Edit, D_NO_BitBtn, GetButton, label11, Set_CharType_ComboBox, SetCharTypeButton });
@@ -331,7 +331,7 @@ namespace WELRONIA
 			groupBox13.Controls.AddRange(new Control[] { PDURadioButton, radioButton2, BitBtn_Send_SMS_Type });
 			tabPage2.Controls.AddRange(new Control[] { groupBox15, groupBox13, BitBtn_R_SMS_Error_Code });
 			groupBox3.Controls.AddRange(new Control[] { SMSActiveCheckBox, ChecknewsmsCheckBox, ReceiveCheckBox, label8, Sms_FromEdit, label9, Sms_ToEdit });
-			groupBox18.Controls.AddRange(new Control[] { label38, smsindxedit, SMSBtn3BitBtn, label39, readsmstextedit, label40, smscenter, label41, smstypeedit, label42, mobedit, label43, Time_stampEdit, label44, S_DischargeEdit, label45, TP_PIDEdit, label46, TP_DCSEdit, label47, TP_VPEdit, label48, TP_STComboBox, label49, S_ReferenceEdit, label50, All_PartEdit, label51, Part_NOEdit, label52, ReadNOSMSEdit, RedSMSNOBitBtn });
+			groupBox18.Controls.AddRange(new Control[] { label38, smsindxedit, SMSBtn3BitBtn, label39, readsmstextedit, label40, smscenter, label41, smstypeedit, label42, mobedit, label43, Time_stampEdit, label44, S_DischargeEdit, label45, TP_PIDEdit, label46, TP_DCSEdit, label47, TP_VPEdit, label48, TP_STComboBox, label49, S_ReferenceEdit, label50, All_PartEdit, label51, Part_NOEdit, label52, ReadNOSMSEdit, ReadSMSNOBitBtn });
 			groupBox14.Controls.AddRange(new Control[] { label32, DelSMSEdit, label33, DelType_ComboBox, DelSMSBitBtn });
 			groupBox16.Controls.AddRange(new Control[] { R_MemoryBitBtn, label20, FreeMemEdit, label31, AllMemEdit });
 			tabPage3.Controls.AddRange(new Control[] { groupBox3, groupBox18, groupBox14, groupBox16 });
@@ -351,7 +351,7 @@ namespace WELRONIA
 			tabPage7.Controls.AddRange(new Control[] { groupBox22 });
 			groupBox23.Controls.AddRange(new Control[] { label57, SimComboBox, SimComboBoxBitBtn, label58, SIM_IDEdit, SIM_IDBitBtn, label59, NetSelectEdit, SelectedNetBitBtn, BitBtn_SelNetwork });
 			groupBox31.Controls.AddRange(new Control[] { label56, PINEdit, PINBitBtn, label66, textBox6, button16, label75 });
-			groupBox2.Controls.AddRange(new Control[] { label6, Dial_Code_Edit, label7, DialEdit, DiBitBtnal, BitBtnAnswer, BitBtnDisconnect });
+			groupBox2.Controls.AddRange(new Control[] { label6, Dial_Code_Edit, label7, DialEdit, DialBitBtn, BitBtnAnswer, BitBtnDisconnect });
 			groupBox30.Controls.AddRange(new Control[] { BitBtn_ActiveCID, BitBtn_DeactiveCID, label77, RichEdit1_GetCID, label78 });
 			tabPage8.Controls.AddRange(new Control[] { groupBox23, groupBox31, groupBox2, groupBox30 });
 			groupBox9.Controls.AddRange(new Control[] { Charge_ON_CheckBox, BitBtn_Shargeonoff });
@@ -369,7 +369,7 @@ namespace WELRONIA
 			GSMONButton.Click += GSMONButton_Click;
 			BitBtn_Send_SMS_Type.Click += BitBtn_Send_SMS_Type_Click;
 			SendCMDButton.Click += SendCMDButton_Click;
-			SoftVerutton1.Click += SoftVerutton1_Click;
+			SoftVerButton1.Click += SoftVerButton1_Click;
 			SearchDevicesButton.Click += SearchDevicesButton_Click;
 			SelectDeviceButton.Click += SelectDeviceButton_Click;
 			WaitBitBtn.Click += WaitBitBtn_Click;
@@ -395,7 +395,7 @@ namespace WELRONIA
 			SMSActiveCheckBox.CheckedChanged += SMSActiveCheckBox_CheckedChanged;
 			ChecknewsmsCheckBox.CheckedChanged += ChecknewsmsCheckBox_CheckedChanged_1;
 			R_MemoryBitBtn.Click += R_MemoryBitBtn_Click;
-			RedSMSNOBitBtn.Click += RedSMSNOBitBtn_Click;
+			ReadSMSNOBitBtn.Click += ReadSMSNOBitBtn_Click;
 			DelSMSBitBtn.Click += DelSMSBitBtn_Click;
 			SMSBtn3BitBtn.Click += SMSBtn3BitBtn_Click;
 			Button_AllSMSCount.Click += Button_AllSMSCount_Click;
@@ -409,7 +409,7 @@ namespace WELRONIA
 			SetCharTypeButton.Click += SetCharTypeButton_Click;
 			BitBtn_ActiveCID.Click += BitBtn_ActiveCID_Click;
 			BitBtn_DeactiveCID.Click += BitBtn_DeactiveCID_Click;
-			DiBitBtnal.Click += DiBitBtnal_Click;
+			DialBitBtn.Click += DialBitBtn_Click;
 			BitBtnAnswer.Click += BitBtnAnswer_Click;
 			BitBtnDisconnect.Click += BitBtnDisconnect_Click;
 			Modem_ConnectBitBtn.Click += Modem_ConnectBitBtn_Click;

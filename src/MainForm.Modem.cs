@@ -89,7 +89,7 @@ namespace WELRONIA
 			}
 		}
 
-		private void DiBitBtnal_Click(object sender, EventArgs e)
+		private void DialBitBtn_Click(object sender, EventArgs e)
 		{
 			string text = "";
 			if (MS_I1.GSM_Dial_NO(Dial_Code_Edit.Text, DialEdit.Text, ref text))

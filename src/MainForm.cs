@@ -117,7 +117,7 @@ namespace WELRONIA
         private Label label5;
         private Button SendCMDButton;
         private TextBox DeviceNumberEdit1;
-        private Button SoftVerutton1;
+        private Button SoftVerButton1;
         private Button SelectDeviceButton;
         private TextBox SCMD_DataEdit;
         private Button SearchDevicesButton;
@@ -141,7 +141,7 @@ namespace WELRONIA
         private CheckBox SMSActiveCheckBox;
         private GroupBox groupBox18;
         private Button SMSBtn3BitBtn;
-        private Button RedSMSNOBitBtn;
+        private Button ReadSMSNOBitBtn;
         private Label label52;
         private Label label51;
         private TextBox ReadNOSMSEdit;
@@ -174,7 +174,7 @@ namespace WELRONIA
         private GroupBox groupBox2;
         private TextBox Dial_Code_Edit;
         private TextBox DialEdit;
-        private Button DiBitBtnal;
+        private Button DialBitBtn;
         private Label label7;
         private Label label6;
         private Button BitBtnAnswer;
@@ -370,7 +370,7 @@ namespace WELRONIA
             SCMD_DataEdit.Text = "";
             SCMD_DataEdit.Text = MS_I1.SMS_Dev_INFO();
         }
-        private void SoftVerutton1_Click(object sender, System.EventArgs e)
+        private void SoftVerButton1_Click(object sender, System.EventArgs e)
         {
             SoftVerEdit1.Text = "";
             SoftVerEdit1.Text = MS_I1.SMS_Soft_Ver();
@@ -588,7 +588,7 @@ namespace WELRONIA
             }
             else System.Windows.Forms.MessageBox.Show("خطا درانجام");
         }
-        private void RedSMSNOBitBtn_Click(object sender, System.EventArgs e)
+        private void ReadSMSNOBitBtn_Click(object sender, System.EventArgs e)
         {
             ReadNOSMSEdit.Text = System.Convert.ToString(MS_I1.Get_SMS_NO());
         }

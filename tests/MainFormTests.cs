@@ -119,7 +119,7 @@ namespace WELRONIA.Tests
             Set("DeviceNumberEdit1", "2");
             Click("SelectDeviceButton");
             Click("SendCMDButton");
-            Click("SoftVerutton1");
+            Click("SoftVerButton1");
             Assert.Equal(new[] { "2", "SMS_BAN second modem" }, new[] { Text("NumberOfDevicesEdit"), Text("SCMD_DataEdit") });
             Assert.Equal("2.4", Text("SoftVerEdit1"));
         }
@@ -244,7 +244,7 @@ namespace WELRONIA.Tests
             Arrive("1.sms", "+989121234567\nSalam");
             Assert.Contains(Done, Dialog("R_MemoryBitBtn"));
             Assert.Equal(new[] { "4", "5" }, new[] { Text("FreeMemEdit"), Text("AllMemEdit") });
-            Click("RedSMSNOBitBtn");
+            Click("ReadSMSNOBitBtn");
             Assert.Equal("1", Text("ReadNOSMSEdit"));
             Click("SMSBtn3BitBtn");
             Assert.Equal(new[] { "+989121234567", "Salam", "REC UNREAD" }, new[] { Text("mobedit"), Text("readsmstextedit"), Text("smstypeedit") });
@@ -255,7 +255,7 @@ namespace WELRONIA.Tests
             Set("DelSMSEdit", "1");
             Click("DelSMSBitBtn");
             Assert.Contains(Done, Status);
-            Click("RedSMSNOBitBtn");
+            Click("ReadSMSNOBitBtn");
             Assert.Equal("0", Text("ReadNOSMSEdit"));
         }
 
@@ -330,7 +330,7 @@ namespace WELRONIA.Tests
             Start(Modem);
             Set("Dial_Code_Edit", "98");
             Set("DialEdit", "9121234567");
-            Click("DiBitBtnal");
+            Click("DialBitBtn");
             Assert.EndsWith("  -  Dialing 989121234567", Status);
             Assert.Contains(Done, Dialog("BitBtnDisconnect"));
             Assert.Contains(Done, Dialog("BitBtn_ActiveCID"));
