@@ -624,70 +624,70 @@ namespace WELRONIA
             ind = System.Convert.ToInt32(smsindxedit.Text);
             RST = MS_I1.R_SMS4(RN, ind, ref scenter, ref DSTR, ref MOB, ref TSTMP, ref DISCHARGE, ref DData, ref PID, ref DCS, ref VP, ref TPST, ref REFERENCE, ref ALLPART, ref ALLPARTINDX);
             ti = System.Convert.ToInt32(TPST);
-            int ind_PID;
-            ind_PID = -1;
+            int ind_TPST;
+            ind_TPST = -1;
             switch (ti)
             {
                 case  0 :
-                    ind_PID=0;
+                    ind_TPST=0;
                     break;
                 case  1 :
-                    ind_PID=1;
+                    ind_TPST=1;
                     break;
                 case  2 :
-                    ind_PID=2;
+                    ind_TPST=2;
                     break;
                 case 32 :
-                    ind_PID=3;
+                    ind_TPST=3;
                     break;
                 case 33 :
-                    ind_PID=4;
+                    ind_TPST=4;
                     break;
                 case 34 :
-                    ind_PID=5;
+                    ind_TPST=5;
                     break;
                 case 35 :
-                    ind_PID=6;
+                    ind_TPST=6;
                     break;
                 case 36 :
-                    ind_PID=7;
+                    ind_TPST=7;
                     break;
                 case 37 :
-                    ind_PID=8;
+                    ind_TPST=8;
                     break;
                 case  64 :
-                    ind_PID=9;
+                    ind_TPST=9;
                     break;
                 case 65 :
-                    ind_PID=10;
+                    ind_TPST=10;
                     break;
                 case 66 :
-                    ind_PID=11;
+                    ind_TPST=11;
                     break;
                 case 67 :
-                    ind_PID=12;
+                    ind_TPST=12;
                     break;
                 case 68 :
-                    ind_PID=13;
+                    ind_TPST=13;
                     break;
                 case 69 :
-                    ind_PID=14;
+                    ind_TPST=14;
                     break;
                 case 70 :
-                    ind_PID=15;
+                    ind_TPST=15;
                     break;
                 case 71 :
-                    ind_PID=16;
+                    ind_TPST=16;
                     break;
                 case 72 :
-                    ind_PID=17;
+                    ind_TPST=17;
                     break;
                 case 73 :
-                    ind_PID=18;
+                    ind_TPST=18;
 
                     break;
             }
-            TP_STComboBox.SelectedIndex = ind_PID;
+            TP_STComboBox.SelectedIndex = ind_TPST;
             TP_PIDEdit.Text = PID;
             TP_DCSEdit.Text =DCS;
             TP_VPEdit.Text = VP;
