@@ -362,8 +362,8 @@ namespace WELRONIA
         private void BitBtn_Send_SMS_Type_Click(object sender, System.EventArgs e)
         {
             StatusBar1.Text = "";
-            if (MS_I1.SMS_PDU_Mode(PDURadioButton.Checked)) StatusBar1.Items[0].Text = "با موفقيت انجام شد";
-            else StatusBar1.Items[0].Text = "انجام نشد";
+            if (MS_I1.SMS_PDU_Mode(PDURadioButton.Checked)) toolStripStatusLabel1.Text = "با موفقيت انجام شد";
+            else toolStripStatusLabel1.Text = "انجام نشد";
         }
         private void SendCMDButton_Click(object sender, System.EventArgs e)
         {
@@ -595,8 +595,8 @@ namespace WELRONIA
         private void DelSMSBitBtn_Click(object sender, System.EventArgs e)
         {
             // DeleteSMS;
-            if (short.TryParse(DelSMSEdit.Text, out short index) && MS_I1.SMS_Delete(index, DelType_ComboBox.SelectedIndex))StatusBar1.Items[0].Text="با موفقیت انجام شد";
-            else StatusBar1.Items[0].Text = "انجام نشد";
+            if (short.TryParse(DelSMSEdit.Text, out short index) && MS_I1.SMS_Delete(index, DelType_ComboBox.SelectedIndex))toolStripStatusLabel1.Text="با موفقیت انجام شد";
+            else toolStripStatusLabel1.Text = "انجام نشد";
         }
         private void SMSBtn3BitBtn_Click(object sender, System.EventArgs e)
         {
