@@ -393,7 +393,7 @@ namespace WELRONIA
 			BitBtn_Pause_Group.Click += BitBtn_Pause_Group_Click;
 			BitBtn_Show_GSStatus.Click += BitBtn_Show_GSStatus_Click;
 			SMSActiveCheckBox.CheckedChanged += SMSActiveCheckBox_CheckedChanged;
-			ChecknewsmsCheckBox.CheckedChanged += ChecknewsmsCheckBox_CheckedChanged_1;
+			ChecknewsmsCheckBox.CheckedChanged += ChecknewsmsCheckBox_CheckedChanged;
 			R_MemoryBitBtn.Click += R_MemoryBitBtn_Click;
 			ReadSMSNOBitBtn.Click += ReadSMSNOBitBtn_Click;
 			DelSMSBitBtn.Click += DelSMSBitBtn_Click;

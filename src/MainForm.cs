@@ -568,7 +568,7 @@ namespace WELRONIA
         {
             if (MS_I1.Active_New_SMS_Event(SMSActiveCheckBox.Checked)) System.Windows.Forms.MessageBox.Show("Set Successful");
         }
-        private void ChecknewsmsCheckBox_CheckedChanged_1(object sender, System.EventArgs e)
+        private void ChecknewsmsCheckBox_CheckedChanged(object sender, System.EventArgs e)
         {
             Timer1.Enabled = ChecknewsmsCheckBox.Checked;
         }
